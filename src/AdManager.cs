@@ -21,6 +21,8 @@ public class AdManager : MonoBehaviour
         // Initialize the Google Mobile Ads SDK.
         MobileAds.Initialize(initStatus => { });
 
+        interstitial = new InterstitialAd("ca-app-pub-3940256099942544/1033173712");
+        rewardedAd = new RewardedAd("ca-app-pub-3940256099942544/5224354917");
         RequestInterstitial();
         RequestRewarded();
 
@@ -38,6 +40,7 @@ public class AdManager : MonoBehaviour
 
     public void RequestBanner()
     {
+        bannerView = new BannerView("ca-app-pub-3940256099942544/6300978111", AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
         // Load the banner with the request.
         bannerView.LoadAd(request);

@@ -426,7 +426,7 @@ public class GameManager : MonoBehaviour
 
     public void RateApp()
     {
-
+        Application.OpenURL("market://details?id=" + Application.identifier);
     }
 
     public void ToggleGameSounds()
@@ -459,7 +459,8 @@ public class GameManager : MonoBehaviour
 
     public void ToggleBackgroundSound()
     {
-
+        isBackgroundSoundOn = !isBackgroundSoundOn;
+        backgroundSound.mute = !isBackgroundSoundOn;
     }
 
     /// <summary>

@@ -36,11 +36,14 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only increments; nothing here caps the level at the table size.
+    /// Goes up only while a row of the table follows, so the last level is played again.
     /// </summary>
     public void UpdateLevel()
     {
-        level += 1;
+        if (level < levels.GetLength(0))
+        {
+            level += 1;
+        }
     }
 
 
