@@ -145,7 +145,7 @@ public class Scene
     public string Run(string command)
     {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        string hint = Press(Screen() + " " + string.Join(" ", words.Take(1)), words.Skip(1).FirstOrDefault());
+        string hint = Press(Screen() + " " + (words.Length > 0 ? words[0] : ""), words.Length > 1 ? words[1] : null);
         if (hint == null)
         {
             Frame();
