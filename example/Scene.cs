@@ -26,13 +26,13 @@ public class Scene
     {
         GameObject.all.Clear();
 
-        // The Managers script is added first, so its Awake sets the accessors before the others.
+        // The components that Managers requires come before it, as when Managers is added.
         GameObject managers = new GameObject("Managers");
-        managers.AddComponent<Managers>();
         game = managers.AddComponent<GameManager>();
         managers.AddComponent<SaveManager>();
         managers.AddComponent<LevelManager>();
         managers.AddComponent<AdManager>();
+        managers.AddComponent<Managers>();
 
         menu = new GameObject("Menu");
         menuUI = menu.AddComponent<MenuUI>();
@@ -90,7 +90,8 @@ public class Scene
 
     static List<MonoBehaviour> Scripts(bool activeOnly)
     {
-        return GameObject.all.Where(o => o.activeInHierarchy || !activeOnly).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        return GameObject.all.Where(o => o.activeInHierarchy || !activeOnly).SelectMany(o => o.components.OfType<MonoBehaviour>())
+            .OrderBy(s => s.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList();
     }
 
     static void Call(MonoBehaviour script, string method)

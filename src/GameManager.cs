@@ -482,8 +482,6 @@ public class GameManager : MonoBehaviour
         else if (isShuffled == true && isRefreshed == true)
         {
             Managers.Ad.ShowRewarded();
-            isShuffled = false;
-            isRefreshed = false;
 
 
 
@@ -495,6 +493,8 @@ public class GameManager : MonoBehaviour
         if (isRefreshed == false)
         {
             sound3.Play();
+            int smallestNumber = FindSmallestNumber();
+            int largestNumber = FindLargestNumber();
             for (int i = 0; i < buttons.Length; i++)
             {
                 if (buttonValues[i] != 0)
@@ -503,11 +503,11 @@ public class GameManager : MonoBehaviour
                     {
                         case State.Hard:
                             // Only unfinished tiles are rerolled, so zeroed tiles stay cleared.
-                            buttonValues[i] = UnityEngine.Random.Range(FindSmallestNumber(), highestValue);
+                            buttonValues[i] = UnityEngine.Random.Range(smallestNumber, highestValue);
                             buttons[i].gameObject.GetComponentInChildren<Text>().text = "" + buttonValues[i];
                             break;
                         case State.Easy:
-                            buttonValues[i] = UnityEngine.Random.Range(1, FindLargestNumber());
+                            buttonValues[i] = UnityEngine.Random.Range(1, largestNumber);
                             buttons[i].gameObject.GetComponentInChildren<Text>().text = "" + buttonValues[i];
                             break;
                     }
@@ -526,8 +526,6 @@ public class GameManager : MonoBehaviour
         else if (isShuffled == true && isRefreshed == true)
         {
             Managers.Ad.ShowRewarded();
-            isShuffled = false;
-            isRefreshed = false;
 
         }
 

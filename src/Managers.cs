@@ -8,6 +8,7 @@ using UnityEngine;
 [RequireComponent(typeof(SaveManager))]
 [RequireComponent(typeof(LevelManager))]
 [RequireComponent(typeof(AdManager))]
+[DefaultExecutionOrder(-1)]
 public class Managers : MonoBehaviour
 {
     private static SaveManager _saveManager;
@@ -21,8 +22,7 @@ public class Managers : MonoBehaviour
     public static GameManager Game { get { return _gameManager; } }
 
     /// <summary>
-    /// The static references are set in Awake, so other scripts should reach them no earlier than
-    /// their own Start.
+    /// The static references are set in Awake, which runs before the other scripts' Awake.
     /// </summary>
     private void Awake()
     {

@@ -83,6 +83,12 @@ public class SaveManager : MonoBehaviour
             Managers.Game.highestValue = state.highestNumber;
             Managers.Game.state = state.gameMode;
             Managers.Game.isGameSoundOn = state.gameSound;
+            Managers.Game.sound1.mute = !state.gameSound;
+            Managers.Game.sound2.mute = !state.gameSound;
+            Managers.Game.sound3.mute = !state.gameSound;
+            Managers.Game.sound4.mute = !state.gameSound;
+            Managers.Game.sound5.mute = !state.gameSound;
+            Managers.Game.sound6.mute = !state.gameSound;
 
 
         }

@@ -135,6 +135,19 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Scripts with a lower order get their Awake, Start and Update before the others.
+    /// </summary>
+    public class DefaultExecutionOrder : Attribute
+    {
+        public int order;
+
+        public DefaultExecutionOrder(int order)
+        {
+            this.order = order;
+        }
+    }
+
     public class AudioSource : Component
     {
         public bool mute;

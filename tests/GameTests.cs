@@ -44,7 +44,9 @@ public class GameTests
         scene.Run("top");
         scene.Run("sound");
         scene.Quit();
-        Assert.Equal("MENU  level 1  Easy Mode  top 15  sound muted", new Scene().Show());
+        Scene reloaded = new Scene();
+        Assert.Equal("MENU  level 1  Easy Mode  top 15  sound muted", reloaded.Show());
+        Assert.True(reloaded.game.sound1.mute && reloaded.game.sound6.mute);
     }
 
     [Fact]
@@ -197,6 +199,11 @@ public class GameTests
         scene.Run("shuffle");
         Assert.Equal(next, scene.game.values[0]);
         Assert.DoesNotContain("RewardedAd", output.ToString());
+        GoogleMobileAds.Api.RewardedAd loaded = Managers.Ad.rewardedAd;
+        Managers.Ad.rewardedAd = new GoogleMobileAds.Api.RewardedAd("not loaded");
+        scene.Run("shuffle");
+        Assert.True(scene.game.isShuffled && scene.game.isRefreshed);
+        Managers.Ad.rewardedAd = loaded;
         scene.Run("shuffle");
         Assert.Contains("ad shown: RewardedAd ca-app-pub-3940256099942544/5224354917", output.ToString());
         Assert.True(Managers.Ad.isRewarded);
