@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
         sound1.Play();
         // The tapped value is read from the button label, so the label text must always hold a
         // plain integer.
-        int clickedValue = int.Parse(selected.gameObject.GetComponentInChildren<Text>().text);
+        int clickedValue = int.Parse(selected.GetComponentInChildren<Text>().text);
 
         CalculateRemainingNumber(clickedValue);
 
@@ -126,7 +126,7 @@ public class GameManager : MonoBehaviour
         // The absolute difference keeps tiles non-negative: tile 5 with value 8 becomes 3.
         buttonValues[storeIndex] = Mathf.Abs(buttonValues[storeIndex] - values[0]);
 
-        selected.gameObject.GetComponentInChildren<Text>().text = "" + buttonValues[storeIndex];
+        selected.GetComponentInChildren<Text>().text = "" + buttonValues[storeIndex];
 
         if (buttonValues[storeIndex] == 0)
         {
