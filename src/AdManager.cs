@@ -95,8 +95,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     public void HandleUserEarnedReward(object sender, Reward args)
     {
-        double amount = args.Amount;
-        rewardAmount = (int)amount;
+        rewardAmount = (int)args.Amount;
 
         Managers.Game.isRefreshed = false;
         Managers.Game.isShuffled = false;

@@ -58,14 +58,12 @@ public class InGameUI : MonoBehaviour
                 // The largest possible tile in Hard mode is highestValue - 1, because random
                 // ranges exclude the upper bound.
                 highestNumberText.text = "" + (Managers.Game.highestValue-1);
-                int smallestNumber = Managers.Game.FindSmallestNumber();
-                lowestNumberText.text = "" + smallestNumber;
+                lowestNumberText.text = "" + Managers.Game.FindSmallestNumber();
                 break;
             case GameManager.State.Easy:
                 lowestNumberText.text = "" + 1;
                 // The one added by FindLargestNumber is taken back to show the real largest tile.
-                int largestNumber = Managers.Game.FindLargestNumber() - 1;
-                highestNumberText.text = "" + largestNumber;
+                highestNumberText.text = "" + (Managers.Game.FindLargestNumber() - 1);
                 break;
         }
     }
