@@ -4,8 +4,6 @@ public class LevelManager : MonoBehaviour
 {
     public int level;
 
-    /// 1st value => Level
-    /// 2nd value => iteration
     public int numberOfLevels = 15;
     /// <summary>
     /// Each row holds a level number and its move count; higher levels give fewer moves.
